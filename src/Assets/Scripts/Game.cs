@@ -993,7 +993,7 @@ public class Game : MonoBehaviour
 		{
 			if (0.05f <= Vector3.Distance(befPos, pos) && 0.5f < Time.time - lastSoundTime)
 			{
-				Sound.Play(Sound.CLIP.GRASS_001 + Random.Range(0, 6));
+				Sound.Play(Sound.CLIP.GRASS + Random.Range(0, 6));
 				lastSoundTime = Time.time;
 			}
 		}

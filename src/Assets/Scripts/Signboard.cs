@@ -273,13 +273,13 @@ public class Signboard : MonoBehaviour {
 		Vector3 min = Vector3.zero;
 		Vector3 max = Vector3.zero;
 		switch (MUI.planeMode) {
-			case MUI.PLANE_MODE_3_2:
+			case MUI.PLANE_XY:
 			min = Camera.mainCamera.ViewportToWorldPoint(new Vector3(0, 0, Camera.mainCamera.transform.position.z));
 			max = Camera.mainCamera.ViewportToWorldPoint(new Vector3(1, 1, Camera.mainCamera.transform.position.z));
 			worldRect = new Rect(min.x, min.y, Mathf.Abs(max.x - min.x), Mathf.Abs(max.y - min.y));
 			break;
 			
-			case MUI.PLANE_MODE_3_1:
+			case MUI.PLANE_XZ:
 			min = Camera.mainCamera.ViewportToWorldPoint(new Vector3(0, 0, Camera.mainCamera.transform.position.y));
 			max = Camera.mainCamera.ViewportToWorldPoint(new Vector3(1, 1, Camera.mainCamera.transform.position.y));
 			worldRect = new Rect(min.x, min.y, Mathf.Abs(max.x - min.x), Mathf.Abs(max.z - min.z));
@@ -372,12 +372,12 @@ public class Signboard : MonoBehaviour {
 		float x, y = 0, z = 0;
 		x = worldRect.width * rate;
 		switch (MUI.planeMode) {
-			case MUI.PLANE_MODE_3_2:
+			case MUI.PLANE_XY:
 			y = actualScale.y * x / actualScale.x;
 			z = 1;
 			break;
 			
-			case MUI.PLANE_MODE_3_1:
+			case MUI.PLANE_XZ:
 			y = 1;
 			z = actualScale.z * x / actualScale.x;
 			break;
@@ -388,12 +388,12 @@ public class Signboard : MonoBehaviour {
 		float x = 0, z = 0, y = 0;
 		y = worldRect.height * rate;
 		switch (MUI.planeMode) {
-			case MUI.PLANE_MODE_3_2:
+			case MUI.PLANE_XY:
 			x = 1;
 			z = actualScale.z * y / actualScale.y;
 			break;
 			
-			case MUI.PLANE_MODE_3_1:
+			case MUI.PLANE_XZ:
 			x = actualScale.x * y / actualScale.y;
 			z = y;
 			y = 1;
@@ -424,7 +424,7 @@ public class Signboard : MonoBehaviour {
 	public void SetScaleAdjustInScreen(Vector2 play) {
 		Vector3 scl = defaultScale;
 		switch (MUI.planeMode) {
-			case MUI.PLANE_MODE_3_2:
+			case MUI.PLANE_XY:
 			if (worldRect.width <= defaultScale.x) {
 				scl.y = worldRect.width * (1f - play.x);
 				float rate = scl.x / defaultScale.x;

@@ -1,0 +1,4 @@
+// Stands in for the ad plug-in's position type (ads are not rebuilt here).
+public enum ADPosition
+{
+}

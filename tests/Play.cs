@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -8,16 +9,20 @@ using UnityEngine;
 // Starts the example's scene afresh and drives it with the example's own commands.
 public static class Play
 {
-	// The scripts' static state as a new run of the program has it.
+	private static Dictionary<FieldInfo, object> firstStatics;
+
+	// The scripts' static state as a new run of the program has it: as it was before the first run here.
 	private static void ResetScripts()
 	{
-		foreach (System.Type type in typeof(Game).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+		if (firstStatics == null)
 		{
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
-			{
-				f.SetValue(null, f.FieldType.IsValueType ? System.Activator.CreateInstance(f.FieldType) : null);
-			}
-			type.TypeInitializer?.Invoke(null, null);
+			firstStatics = typeof(Game).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+				.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				.Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+		}
+		foreach (KeyValuePair<FieldInfo, object> first in firstStatics)
+		{
+			first.Key.SetValue(null, first.Value is System.Array array ? array.Clone() : first.Value);
 		}
 	}
 

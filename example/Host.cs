@@ -89,6 +89,11 @@ public static class Host
 			s.AppendFormat(CultureInfo.InvariantCulture, "see: {0} {1} at ({2:0}, {3:0})\n", r.name, r.material.name,
 				v.x * UnityEngine.Screen.width, v.y * UnityEngine.Screen.height);
 		}
+		foreach (ParticleSystem p in shown.Select(o => o.GetComponent<ParticleSystem>()).Where(p => p != null && p.enableEmission))
+		{
+			Vector3 v = Camera.main.WorldToViewportPoint(p.transform.position);
+			s.AppendFormat(CultureInfo.InvariantCulture, "see: {0} particles at ({1:0}, {2:0})\n", p.name, v.x * UnityEngine.Screen.width, v.y * UnityEngine.Screen.height);
+		}
 		List<Renderer> grass = visible.Where(r => r.tag == "Grass").ToList();
 		if (grass.Count > 0)
 		{

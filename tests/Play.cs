@@ -53,4 +53,28 @@ public static class Play
 		}
 		return Host.Screen();
 	}
+
+	// The scene's objects with that tag, those that a rescue or a take has not renamed.
+	public static GameObject[] Tagged(string tag)
+	{
+		return GameObject.FindGameObjectsWithTag(tag).Where(o => o.name != "Cat(Death)" && o.name != "Treasure(Get)").ToArray();
+	}
+
+	// Touches where the object is on the screen.
+	public static string TouchAt(GameObject target)
+	{
+		Vector3 v = Camera.main.WorldToViewportPoint(target.transform.position);
+		return Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "touch {0} {1}", v.x * Screen.width, v.y * Screen.height));
+	}
+
+	// From the title into the first stage of a mode, the tutorial tapped away if it shows.
+	public static string StartGame(string mode)
+	{
+		string screen = Do("wait 1", "click " + mode, "click Game Start", "wait 0.1");
+		if (screen.Contains("Tutorial/"))
+		{
+			screen = Do("wait 2", "touch 240 400", "release", "wait 0.1");
+		}
+		return screen;
+	}
 }

@@ -1117,7 +1117,7 @@ public class Game : MonoBehaviour
 		}
 	}
 	
-	private static bool CatAdd(Vector2 posExc)
+	private static bool CatAdd(Vector3 posExc)
 	{
 		Vector3 posCat = new Vector3(Random.Range(fieldRect.xMin + 0.5f, fieldRect.xMax - 0.5f), 0.5f, Random.Range(fieldRect.yMin + 0.5f, fieldRect.yMax - 0.5f));
 

@@ -63,6 +63,12 @@ public static class Host
 		return taken ? null : what + " was not on screen";
 	}
 
+	// Grass stands at 30 degrees when laid, 60 once blown and back up.
+	private static bool Tilted(Vector3 angles)
+	{
+		return Mathf.Abs(angles.z) > 1f || Mathf.Abs(angles.x - 60f) > 1f && Mathf.Abs(angles.x - 30f) > 1f;
+	}
+
 	// What the screen shows after the last frame.
 	public static string Screen()
 	{
@@ -97,10 +103,9 @@ public static class Host
 		List<Renderer> grass = visible.Where(r => r.tag == "Grass").ToList();
 		if (grass.Count > 0)
 		{
-			Vector3 rest = new Vector3(60f, 0f, 0f), reset = new Vector3(30f, 0f, 0f);
 			s.AppendFormat("grass: {0} ({1}), {2} tilted\n", grass.Count,
 				string.Join(", ", grass.GroupBy(g => g.material.name).Select(g => g.Key + " " + g.Count())),
-				grass.Count(g => g.transform.eulerAngles != rest && g.transform.eulerAngles != reset));
+				grass.Count(g => Tilted(g.transform.eulerAngles)));
 		}
 		IEnumerable<string> sounds = shown.SelectMany(o => o.GetComponents<AudioSource>()).Where(a => a.isPlaying)
 			.Select(a => string.Format(CultureInfo.InvariantCulture, "{0} {1:0.00}", a.name, a.pitch)).Distinct();

@@ -63,7 +63,12 @@ public static class Play
 	// Touches where the object is on the screen.
 	public static string TouchAt(GameObject target)
 	{
-		Vector3 v = Camera.main.WorldToViewportPoint(target.transform.position);
+		return TouchAt(target.transform.position);
+	}
+
+	public static string TouchAt(Vector3 world)
+	{
+		Vector3 v = Camera.main.WorldToViewportPoint(world);
 		return Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "touch {0} {1}", v.x * Screen.width, v.y * Screen.height));
 	}
 

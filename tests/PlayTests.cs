@@ -80,4 +80,81 @@ public class PlayTests
 		Assert.Contains("text: GET! $1,000", screen);
 		Assert.Contains("text: $3,000", screen);
 	}
+
+	[Fact]
+	public void FaceModeEnemyChasesAndLiftingTheFingerEndsTheGame()
+	{
+		Play.Start(seed: 3);
+		Play.StartGame("Face Mode");
+		Play.Do("touch 100 150");
+		Vector3 enemy = GameObject.Find("Enemy").transform.position;
+		Assert.True(enemy.x > 0 && enemy.z > 0);
+		Play.Do("touch 100 160");
+		Assert.True(Vector3.Distance(GameObject.Find("Enemy").transform.position, GameObject.Find("Finger").transform.position) < Vector3.Distance(enemy, GameObject.Find("Finger").transform.position));
+
+		string screen = Play.Do("release", "wait 0.1");
+		Assert.Contains("Material/Signboard/GameOver", screen);
+		Assert.Contains("Material/Signboard/Hint/Drag(Eng)", screen);
+		Assert.Contains("[Retry]", screen);
+	}
+
+	[Fact]
+	public void EnemyTouchShowsTusksAndBloodThenTheGameIsOver()
+	{
+		Play.Start(seed: 3);
+		Play.StartGame("Face Mode");
+		string screen = Play.Do("touch 440 760");
+		for (int i = 0; i < 40 && !screen.Contains("see: TuskU(Clone)"); i++)
+		{
+			screen = Play.Do("wait 0.1");
+		}
+		Assert.Contains("see: BloodPool(Clone) particles", screen);
+		Assert.Contains("see: TuskD(Clone)", screen);
+		Assert.DoesNotContain("GameOver", screen);
+		screen = Play.Do("wait 4");
+		Assert.Contains("Material/Signboard/GameOver", screen);
+		Assert.Contains("Material/Signboard/Hint/Enemy(Eng)", screen);
+		Assert.DoesNotContain("Tusk", screen);
+	}
+
+	[Fact]
+	public void BombExplodesBurnsTheGrassAndEndsTheGame()
+	{
+		Play.Start(seed: 4);
+		Play.StartGame("Face Mode");
+		Play.TouchAt(Play.Tagged("Piece").First(o => o.name == "Bomb"));
+		string screen = Play.Do("wait 0.1");
+		Assert.Contains("see: Explosion(Clone) particles", screen);
+		Assert.Contains("Material/GrassBurnt", screen);
+		Assert.Contains("Material/Signboard/Hint/Bomb(Eng)", screen);
+		Assert.Equal(0, Named("Bomb"));
+	}
+
+	[Fact]
+	public void BackModeHidesThePiecesWhichSoundNearTheFinger()
+	{
+		Play.Start(seed: 3);
+		string screen = Play.StartGame("Back Mode");
+		Assert.DoesNotContain("see: Bomb", screen);
+		Assert.DoesNotContain("see: Cat(", screen);
+		Assert.DoesNotContain("see: Treasure", screen);
+
+		GameObject cat = Play.Tagged("Cat")[0];
+		screen = Play.TouchAt(cat.transform.position + new Vector3(cat.transform.position.x < 0 ? 1.5f : -1.5f, 0f, 0f));
+		Assert.Contains(cat.name + " " + cat.audio.pitch.ToString("0.00"), screen);
+		screen = Play.Do("release", "wait 0.5");
+		Assert.DoesNotContain("GameOver", screen);
+		Assert.Null(GameObject.Find("Enemy"));
+
+		Play.TouchAt(cat);
+		screen = Play.Do("release", "wait 0.1");
+		Assert.Contains("Material/Signboard/StageClear", screen);
+		Assert.Contains("see: Bomb", screen);
+
+		Play.Do("click Next Stage", "wait 0.1");
+		Play.TouchAt(Play.Tagged("Piece").First(o => o.name == "Bomb"));
+		screen = Play.Do("release", "wait 0.1");
+		Assert.Contains("Material/Signboard/Hint/Edge(Eng)", screen);
+		Assert.Contains("see: Treasure", screen);
+	}
 }

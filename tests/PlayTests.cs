@@ -157,4 +157,110 @@ public class PlayTests
 		Assert.Contains("Material/Signboard/Hint/Edge(Eng)", screen);
 		Assert.Contains("see: Treasure", screen);
 	}
+
+	[Fact]
+	public void HighScoreTakesANameWhichTheRankingKeeps()
+	{
+		string prefs = Play.NewPrefs();
+		File.WriteAllText(prefs, string.Concat(Enumerable.Range(0, 10).Select(i => "Ranking_Score_0" + i.ToString("00") + "\ti\t" + (100 - i) + "\n")));
+		Play.Start(prefs, seed: 3);
+		Play.StartGame("Face Mode");
+		Play.TouchAt(Play.Tagged("Piece").First(o => o.name == "Treasure"));
+		string screen = Play.Do("release", "wait 0.1");
+		Assert.Contains("Material/Signboard/HighScore", screen);
+		Assert.Contains("gui:  1st. | <> | 500.", screen);
+		Assert.Contains("gui:  1st. | <Bob> | 500.", Play.Do("type Bob!", "wait 0.1"));
+		Play.Do("click Title Back", "wait 0.1");
+		Assert.Contains("Ranking_Name_000\ts\tBob", File.ReadAllText(prefs));
+		Assert.Contains("Ranking_Score_000\ti\t500", File.ReadAllText(prefs));
+
+		Play.Start(prefs);
+		screen = Play.Do("wait 1", "click Face Mode", "click Ranking", "wait 0.1");
+		Assert.Contains("gui:  1st. | Bob | 500.", screen);
+		Assert.Contains("gui:  2nd. | Aglovale | 100.", screen);
+	}
+
+	[Fact]
+	public void ScoreBelowTheTenthShowsNoNameRow()
+	{
+		Play.Start(seed: 3);
+		Play.StartGame("Face Mode");
+		string screen = Play.Do("touch 100 150", "release", "wait 0.1");
+		Assert.Contains("[Retry]", screen);
+		Assert.DoesNotContain("HighScore", screen);
+		Assert.DoesNotContain("<", screen.Replace("<slider", string.Empty));
+		Assert.Contains("text: STAGE-1", Play.Do("click Retry", "wait 0.1"));
+	}
+
+	[Fact]
+	public void PauseContinuesOrGivesUp()
+	{
+		Play.Start(seed: 3);
+		Play.StartGame("Face Mode");
+		string screen = Play.Do("touch 20 20", "release", "wait 0.1");
+		Assert.Contains("Material/Signboard/Pause", screen);
+		Assert.Contains("gui: [Continue]\ngui: [Give Up]", screen);
+		screen = Play.Do("click Continue", "wait 0.5");
+		Assert.DoesNotContain("Pause", screen);
+		Assert.Contains("text: STAGE-1", screen);
+		Assert.DoesNotContain("GameOver", screen);
+
+		Play.Do("touch 20 20", "release", "wait 0.1");
+		Assert.Contains("[Face Mode]", Play.Do("click Give Up", "wait 0.1"));
+	}
+
+	[Fact]
+	public void HelpShowsTheTutorialUntilATapAfterTwoSeconds()
+	{
+		Play.Start(seed: 3);
+		Play.StartGame("Back Mode");
+		string screen = Play.Do("touch 460 20", "release", "wait 0.1");
+		Assert.Contains("Material/Signboard/Tutorial/Back(Eng)", screen);
+		Play.Do("touch 240 400", "release");
+		Assert.Equal(Game.SCENE_HELP, Game.scene);
+		Play.Do("wait 2", "touch 240 400", "release");
+		Assert.Equal(Game.SCENE_GAME, Game.scene);
+	}
+
+	[Fact]
+	public void FreeModeReadsTheDailyFortuneOnceADay()
+	{
+		string prefs = Play.NewPrefs();
+		Play.Start(prefs, seed: 3);
+		string screen = Play.StartGame("Free Mode");
+		Assert.Empty(Play.Tagged("Piece"));
+		Assert.DoesNotContain("STAGE", screen);
+		Assert.DoesNotContain("$", screen);
+		Assert.Equal(9, Play.Tagged("Cat").Length);
+		GameObject[] gauges = GameObject.FindGameObjectsWithTag("Fortune").Where(o => o.name == "Gauge(Clone)").ToArray();
+		Assert.Equal(5, gauges.Length);
+		Assert.Contains("icon: _0_Health(Clone)", screen);
+		Assert.Contains("icon: _4_Bad(Clone)", screen);
+
+		while (!screen.Contains("%"))
+		{
+			GameObject cat = Play.Tagged("Cat")[0];
+			int type = System.Array.IndexOf(Game.catName, Text.GetInParenthesis(cat.name));
+			float width = gauges[type].guiTexture.pixelInset.width;
+			GameObject[] before = Play.Tagged("Cat");
+			screen = Play.TouchAt(cat);
+			Assert.True(gauges[type].guiTexture.pixelInset.width > width);
+			while (Play.Tagged("Cat").Length < 9)
+			{
+				Play.Do("wait 0.02");
+			}
+			Vector3 finger = GameObject.Find("Finger").transform.position;
+			Assert.All(Play.Tagged("Cat").Except(before), o => Assert.True(Vector3.Distance(o.transform.position, finger) >= 2f));
+		}
+		screen = Play.Do("release", "wait 0.1");
+		Assert.Equal(5, screen.Split('\n').Count(l => l.StartsWith("text: ") && l.EndsWith("%")));
+		Assert.Matches("Material/Signboard/Fortune/(Health|Money|Love|Job|Bad)\\(Eng\\)", screen);
+
+		Play.Start(prefs, seed: 3);
+		screen = Play.StartGame("Free Mode");
+		Assert.Contains("Material/Signboard/Closed(Eng)", screen);
+		Assert.DoesNotContain("Gauge", screen);
+		Play.TouchAt(Play.Tagged("Cat")[0]);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Fortune"));
+	}
 }

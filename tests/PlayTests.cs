@@ -189,7 +189,7 @@ public class PlayTests
 		Assert.Contains("[Retry]", screen);
 		Assert.DoesNotContain("HighScore", screen);
 		Assert.DoesNotContain("<", screen.Replace("<slider", string.Empty));
-		Assert.Contains("text: STAGE-1", Play.Do("click Retry", "wait 0.1"));
+		Assert.Contains("text: 1/1\ntext: STAGE-1", Play.Do("click Retry", "wait 0.1"));
 	}
 
 	[Fact]

@@ -818,7 +818,7 @@ public class Game : MonoBehaviour
 		
 		foreach (GameObject o in GameObject.FindGameObjectsWithTag("Cat"))
 		{
-			o.name = "x";
+			o.name = "Cat(Death)";
 			Destroy(o);
 		}
 		

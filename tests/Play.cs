@@ -43,6 +43,20 @@ public static class Play
 		Random.seed = seed;
 	}
 
+	// An empty scene but for the game's camera, for the scripts that the game's scene does not use.
+	public static GameObject Bare()
+	{
+		ResetScripts();
+		PlayerPrefs.path = NewPrefs();
+		Engine.Reset();
+		GameObject camera = new GameObject("Main Camera");
+		camera.AddComponent<Camera>();
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0f, 10f, 0f);
+		camera.transform.eulerAngles = new Vector3(90f, 0f, 0f);
+		return camera;
+	}
+
 	// Carries out the commands and answers the screen after the last.
 	public static string Do(params string[] commands)
 	{

@@ -113,7 +113,7 @@ public class StageConstructer : MonoBehaviour
 		stage = new int[sizeX,sizeY];
 		for(int c=0; c<sizeX; ++c){
 			for(int r=0; r<sizeY; ++r){
-				stage[c,r] = mapData[ (mapStatus[stageNumber].Offset) + r*sizeX+c ];
+				stage[c,r] = (sbyte)mapData[ (mapStatus[stageNumber].Offset) + r*sizeX+c ];
 			}
 		}
 		Build();
@@ -163,7 +163,7 @@ public class StageConstructer : MonoBehaviour
 						 new Vector3(0.0f, 0.0f) , 
 						 Quaternion.identity
 					) as GameObject;
-					clone.name = chipPrefab[ stage[c,r] ].name;
+					clone.name = chipName[ stage[c,r] ];
 					clone.transform.position = new Vector3 (
 						origin.x + (-col/2f + c) *gridSizeX + gridSizeX/2 ,
 						origin.y ,
@@ -174,8 +174,8 @@ public class StageConstructer : MonoBehaviour
 			stageEdge.xMin = origin.x + -col/2f    *gridSizeX + gridSizeX/2;
 			stageEdge.xMax = origin.x + (-col/2f+col-1)*gridSizeX + gridSizeX/2;
 
-			stageEdge.yMin = origin.z +  0        *gridSizeY + gridSizeY/2;
-			stageEdge.yMax = origin.z + (row-1)        *gridSizeY + gridSizeY/2;
+			stageEdge.yMin = origin.z + -row/2f    *gridSizeY + gridSizeY/2;
+			stageEdge.yMax = origin.z + (-row/2f+row-1)*gridSizeY + gridSizeY/2;
 		}
 		
 		stageNext.xMin = stageEdge.xMin - gridSizeX/2;
@@ -238,7 +238,7 @@ public class StageConstructer : MonoBehaviour
 		
 		for(int col=0; col<sizeX; ++col){
 			for(int row=0; row<sizeY; ++row){
-				stage[col,row] = mapData[ (mapStatus[stageNumber].Offset) + row*sizeX+col ];
+				stage[col,row] = (sbyte)mapData[ (mapStatus[stageNumber].Offset) + row*sizeX+col ];
 			}
 		}
 		

@@ -158,4 +158,170 @@ public class LibraryTests
 		Assert.Equal("Quit", Localize.GetText("Quit"));
 		Assert.Equal("(Eng)", Localize.footer);
 	}
+
+	private static MUI Mui()
+	{
+		Play.Bare();
+		MUI mui = new GameObject("MUI").AddComponent<MUI>();
+		mui.Dpi = 96f;
+		mui.popupPreFab = Prefab("PreFab/Text/Popup", "Popup", typeof(GUIText));
+		mui.GaugePreFabBase = new GameObject("GaugeBase");
+		mui.GaugePreFabBase.AddComponent<GUITexture>();
+		mui.GaugePreFabDraw = new GameObject("GaugeDraw");
+		mui.GaugePreFabDraw.AddComponent<GUITexture>();
+		MUI.defaultScreenSize = new Vector2(480f, 800f);
+		Engine.Frame();
+		return mui;
+	}
+
+	[Fact]
+	public void MuiPopupsRiseOrSlideAndGoAfterTheirTime()
+	{
+		Mui();
+		int up = MUI.SetPopup(new Vector2(0.5f, 0.5f), "Hi", 0.002f, 0);
+		int side = MUI.SetPopupSide(new Vector2(0.5f, 0.5f), 0.2f, "Side", 0f, 0);
+		GUIText rising = MUI.GetPopup(up);
+		Assert.Equal("Hi", rising.text);
+		Assert.Equal("<color=black>Hi</color>", rising.transform.GetChild(0).guiText.text);
+		Engine.Run(1f);
+		Assert.InRange(rising.transform.position.y, 0.51f, 0.55f);
+		Assert.InRange(MUI.GetPopup(side).transform.position.x, 0.55f, 0.7f);
+		Assert.Equal(0.5f, MUI.GetPopup(side).transform.position.y, 3);
+		MUI.RemovePopup(side);
+		Assert.Null(MUI.GetPopup(side));
+		Engine.Run(1.5f);
+		Assert.Null(MUI.GetPopup(up));
+		Assert.Null(GameObject.Find("Popup"));
+	}
+
+	[Fact]
+	public void MuiConsoleKeepsItsLimitAndScrolls()
+	{
+		Mui();
+		GUIText console = new GameObject("TextConsole").AddComponent<GUIText>();
+		MUI.consoleInit(1f);
+		foreach (string line in new[] { "a", "b", "c", "d" })
+		{
+			MUI.AddLine(line, 3);
+		}
+		Assert.Equal("b\nc\nd", console.text);
+		Engine.Run(1.05f);
+		Assert.Equal("c\nd", console.text);
+		MUI.consoleReset();
+		Assert.Equal(string.Empty, console.text);
+	}
+
+	[Fact]
+	public void MuiGaugeDrawsTowardItsValue()
+	{
+		MUI mui = Mui();
+		GUITexture draw = mui.GaugePreFabDraw.guiTexture;
+		MUI.GaugeSet(50f, 100f, 200f);
+		Engine.Run(0.5f);
+		Assert.Equal(100f, draw.pixelInset.width, 1);
+		MUI.GaugeAdd(25f);
+		Engine.Run(0.5f);
+		Assert.Equal(150f, draw.pixelInset.width, 1);
+		MUI.GaugeOff();
+		Assert.False(mui.GaugePreFabBase.activeSelf);
+	}
+
+	[Fact]
+	public void MuiFadesFlashesShadowsAndFits()
+	{
+		Mui();
+		MUI.FadeOut(1f, Color.red);
+		Engine.Run(0.5f);
+		Assert.True(MUI.IsFade);
+		Assert.Equal(0.5f, GUI.color.a, 1);
+		Assert.Equal(1f, GUI.color.r);
+
+		MUI.FlashStart(1f, Color.blue);
+		MUI.FlashStop();
+		Engine.Run(1.9f);
+		Assert.True(MUI.IsFlash);
+		Engine.Run(0.2f);
+		Assert.False(MUI.IsFlash);
+
+		GUIText text = new GameObject("Popup").AddComponent<GUIText>();
+		MUI.ShadowTextSet(text, 0.002f);
+		MUI.ShadowTextColor(text, "Hi", "red");
+		Assert.Equal("<color=red>Hi</color>", text.text);
+		Assert.Equal("<color=black>Hi</color>", text.transform.GetChild(0).guiText.text);
+
+		Camera.main.orthographic = true;
+		Camera.main.transform.eulerAngles = Vector3.zero;
+		Assert.Equal(new Vector2(3f, 5f), MUI.GetFitRate(0.5f, 0.5f));
+	}
+
+	private static Signboard Board(params System.Type[] kind)
+	{
+		Play.Bare();
+		new GameObject("Sound").AddComponent<Sound>();
+		GameObject go = new GameObject("Board");
+		foreach (System.Type type in kind)
+		{
+			go.AddComponent(type);
+		}
+		Engine.Frame();
+		return go.AddComponent<Signboard>();
+	}
+
+	[Fact]
+	public void SignboardOnAGuiTextureTakesTextureAnchorAndFades()
+	{
+		Signboard board = Board(typeof(GUITexture));
+		Texture2D logo = new Texture2D(256, 128);
+		Resources.Register("Texture/Signboard/Logo", logo);
+		board.SetTexture("Logo");
+		Assert.Same(logo, board.guiTexture.texture);
+		board.Init(new Vector3(0.5f, 0.5f, 0f), 256, 128);
+		board.SetAnchor(TextAnchor.LowerLeft);
+		Assert.Equal(new Rect(240f, -400f, 0f, 0f), board.guiTexture.pixelInset);
+		board.SetPixelInset(new Rect(1f, 2f, 3f, 4f));
+		Assert.Equal(new Rect(1f, 2f, 3f, 4f), board.guiTexture.pixelInset);
+
+		board.AddFadeIn(0f, 0.5f);
+		board.AddFadeOut(1f, 0.5f);
+		Engine.Run(0.3f);
+		Assert.True(board.guiTexture.enabled);
+		Assert.InRange(board.guiTexture.color.a, 0.1f, 0.4f);
+		Engine.Run(0.4f);
+		Assert.Equal(0.5f, board.guiTexture.color.a);
+		Engine.Run(1f);
+		Assert.Equal(0f, board.guiTexture.color.a);
+		Assert.False(board.guiTexture.enabled);
+	}
+
+	[Fact]
+	public void SignboardTimelineColoursSwapsSoundsLoopsAndRewinds()
+	{
+		Signboard board = Board(typeof(Renderer));
+		board.Init(new Vector3(0.5f, 0.5f, 5f));
+		board.AddFadeIn(0f, 0.1f);
+		board.AddColor(0f, 0.5f, Color.red);
+		board.AddMaterial(0.2f, "Pause");
+		board.AddSound(0.3f, Sound.CLIP.DECIDE);
+		board.AddLabel(0.5f, "Loop");
+		board.AddLoop(1f, "Loop", 2);
+		board.AddEnd(1.2f);
+		Engine.Run(0.6f);
+		Assert.Equal(Color.red, board.renderer.material.GetColor("_TintColor"));
+		Assert.Equal("Material/Signboard/Pause", board.renderer.material.name);
+		Assert.True(GameObject.Find("Sound").GetComponents<AudioSource>()[(int)Sound.CLIP.DECIDE].isPlaying);
+		// The count is checked after each jump back: a count of 2 goes back three times.
+		Engine.Run(2f);
+		Assert.True(board.gameObject.activeSelf);
+		Engine.Run(0.2f);
+		Assert.True(board.IsBattiEnd);
+		Assert.False(board.gameObject.activeSelf);
+
+		board.Cont();
+		Assert.True(board.gameObject.activeSelf);
+		Assert.False(board.IsBattiEnd);
+		board.AddEnd(5f);
+		board.Rewind(4.9f);
+		Engine.Run(0.2f);
+		Assert.True(board.IsBattiEnd);
+	}
 }

@@ -101,10 +101,6 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 s)
 		{
 			Vector3 v = ScreenToViewportPoint(s);
-			if (orthographic)
-			{
-				return new Ray(ViewportToWorldPoint(new Vector3(v.x, v.y, 0f)), Rotate(new Vector3(0f, 0f, 1f), false));
-			}
 			return new Ray(transform.position, ViewportToWorldPoint(new Vector3(v.x, v.y, 1f)) - transform.position);
 		}
 	}

@@ -42,7 +42,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		private readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
 		public Vector2 mainTextureOffset;
 		public Vector2 mainTextureScale = new Vector2(1f, 1f);
@@ -56,16 +55,16 @@ namespace UnityEngine
 			}
 			name = source.name;
 			colors = new Dictionary<string, Color>(source.colors);
-			textures = new Dictionary<string, Texture>(source.textures);
 			mainTextureOffset = source.mainTextureOffset;
 			mainTextureScale = source.mainTextureScale;
 		}
 
 		public void SetColor(string property, Color color) { colors[property] = color; }
 		public Color GetColor(string property) { return colors.TryGetValue(property, out Color c) ? c : Color.clear; }
-		public bool HasProperty(string property) { return colors.ContainsKey(property) || textures.ContainsKey(property); }
-		public Texture GetTexture(string property) { return textures.TryGetValue(property, out Texture t) ? t : null; }
-		public void SetTexture(string property, Texture texture) { textures[property] = texture; }
+		public bool HasProperty(string property) { return colors.ContainsKey(property); }
+
+		// The art is not shipped: a material has no texture.
+		public Texture GetTexture(string property) { return null; }
 	}
 
 	public class Texture : Object

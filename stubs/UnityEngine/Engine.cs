@@ -28,7 +28,6 @@ namespace UnityEngine
 			Input.Reset();
 			GUI.Reset();
 			Time.time = 0f;
-			Time.frameCount = 0;
 			Application.quitRequested = false;
 			PlayerPrefs.Reset();
 		}
@@ -37,7 +36,6 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.time += Time.deltaTime;
-			Time.frameCount++;
 			MonoBehaviour[] list = behaviours.ToArray();
 			foreach (MonoBehaviour b in list)
 			{

@@ -267,10 +267,8 @@ namespace UnityEngine
 		}
 
 		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { GUI.BeginRow(); }
-		public static void BeginHorizontal(params GUILayoutOption[] options) { GUI.BeginRow(); }
 		public static void EndHorizontal() { GUI.EndRow(); }
 		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
-		public static void BeginVertical(params GUILayoutOption[] options) { }
 		public static void EndVertical() { }
 
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }

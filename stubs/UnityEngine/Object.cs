@@ -81,10 +81,6 @@ namespace UnityEngine
 			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 		}
 
-		public override string ToString()
-		{
-			return name;
-		}
 	}
 
 	public class GameObject : Object
@@ -95,10 +91,6 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 		public Transform transform { get; private set; }
-
-		public GameObject() : this("New Game Object")
-		{
-		}
 
 		public GameObject(string name)
 		{
@@ -127,11 +119,6 @@ namespace UnityEngine
 		public Component GetComponent(string type)
 		{
 			return components.FirstOrDefault(c => c.GetType().Name == type);
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return components.FirstOrDefault(c => type.IsInstanceOfType(c));
 		}
 
 		public T GetComponent<T>() where T : class
@@ -281,7 +268,6 @@ namespace UnityEngine
 
 		public Vector3 localScale = new Vector3(1f, 1f, 1f);
 		public Vector3 eulerAngles;
-		public Quaternion rotation = Quaternion.identity;
 
 		// World position; the children move with it.
 		public Vector3 position

@@ -11,7 +11,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime = 1f / 60f;
 		public static float time;
-		public static int frameCount;
 		public static float realtimeSinceStartup { get { return time; } }
 	}
 

@@ -41,6 +41,11 @@ public class LibraryTests
 		Assert.Equal(new[] { new Vector3(0f, 1.5f, 0f), new Vector3(1f, 0.5f, 0f) }.OrderBy(v => v.x), Placed("Coin").OrderBy(v => v.x));
 		Assert.Equal(new Rect(-1f, 0.5f, 2f, 1f), StageConstructer.stageEdge);
 		Assert.Equal(new Rect(-1.5f, 0f, 3f, 2f), StageConstructer.stageNext);
+
+		// A short line and a last newline leave their cells empty.
+		StageConstructer.Build(new TextAsset("1\n 1\n"));
+		Assert.Equal(2, Placed("Wall").Length);
+		Assert.Equal(4, Placed("Coin").Length);
 	}
 
 	[Fact]
@@ -51,9 +56,10 @@ public class LibraryTests
 		Assert.Equal(new Rect(-1f, -0.5f, 2f, 1f), StageConstructer.stageEdge);
 		int[,] built = StageConstructer.stage;
 
-		StageConstructer.ReadData(new TextAsset(".Map\n11\n.Map\n0 1\n 10\n.End\n"));
+		StageConstructer.ReadData(new TextAsset(".Map\n11\n.Map\n0 1\n 10\n.Map\n0\n 1\n.End\n"));
 		Assert.Equal(built, StageConstructer.GetStage(1));
 		Assert.Equal(new[,] { { 1 }, { 1 } }, StageConstructer.GetStage(0));
+		Assert.Equal(new[,] { { 0, -1 }, { -1, 1 } }, StageConstructer.GetStage(2));
 
 		StageConstructer.SetChip(0, "Chip/Coin", "Gold");
 		StageConstructer.Build(1);
@@ -74,6 +80,13 @@ public class LibraryTests
 		MIO.DownloadToTexture(url, out Texture2D tex);
 		Assert.Equal(300, tex.width);
 		Assert.Equal(200, tex.height);
+
+		// A download that fails ends with its error and saves nothing over the file.
+		string missing = new System.Uri(png + ".missing").AbsoluteUri;
+		var failed = System.Threading.Tasks.Task.Run(() => MIO.DownloadSave(missing, copy));
+		Assert.True(failed.Wait(5000));
+		Assert.NotNull(failed.Result.error);
+		Assert.Equal(header, File.ReadAllBytes(copy));
 	}
 
 	[Fact]
@@ -291,6 +304,36 @@ public class LibraryTests
 		Engine.Run(1f);
 		Assert.Equal(0f, board.guiTexture.color.a);
 		Assert.False(board.guiTexture.enabled);
+
+		// A reverse move of 2 s is halfway back at 1 s.
+		board.AddMove(0f, 2f, new Vector3(0.9f, 0.5f, 0f), Signboard.MOVE_MODE.SMOOTH_STEP_REVERSE);
+		Engine.Run(1f);
+		Assert.Equal(0.7f, board.transform.position.x, 2);
+	}
+
+	[Fact]
+	public void SignboardFitsItsScaleToTheScreenInTheXyPlane()
+	{
+		Signboard board = Board(typeof(Renderer));
+		Camera.main.transform.position = new Vector3(0f, 0f, -10f);
+		Camera.main.transform.eulerAngles = Vector3.zero;
+		board.Init(new Vector3(0.5f, 0.5f, 10f));
+		board.SetScaleFitY(0.5f);
+		Assert.Equal(new Vector3(5.774f, 5.774f, 1f), Rounded(board.transform.localScale));
+
+		board.SetScale(new Vector3(4f, 1f, 1f));
+		board.SetScaleAdjustInScreen(new Vector2(0.1f, 0.1f));
+		Assert.Equal(new Vector2(6.235f, 1.559f), (Vector2)Rounded(board.transform.localScale));
+
+		board.SetScaleFitY(0.5f);
+		board.SetScale(new Vector3(1f, 4f, 1f));
+		board.SetScaleAdjustInScreen(new Vector2(0.1f, 0.1f));
+		Assert.Equal(new Vector2(2.598f, 10.392f), (Vector2)Rounded(board.transform.localScale));
+	}
+
+	private static Vector3 Rounded(Vector3 v)
+	{
+		return new Vector3((float)System.Math.Round(v.x, 3), (float)System.Math.Round(v.y, 3), (float)System.Math.Round(v.z, 3));
 	}
 
 	[Fact]

@@ -41,6 +41,13 @@ public class PlayTests
 		Play.Start(seed: 3);
 		Play.StartGame("Face Mode");
 		Assert.DoesNotContain(", 0 tilted", Play.Do("touch 240 400", "touch 250 420"));
+		// Each blade near the finger leans less the farther it stands, whichever way.
+		Vector3 finger = GameObject.Find("Finger").transform.position;
+		Assert.All(GameObject.FindGameObjectsWithTag("Grass").Where(o => Vector3.Distance(o.transform.position, finger) < 1f), o =>
+		{
+			Vector3 lean = o.transform.eulerAngles - new Vector3(60f, 0f, 0f);
+			Assert.Equal(30f * (1f - Vector3.Distance(o.transform.position, finger)), lean.magnitude, 2);
+		});
 		Play.TouchAt(Play.Tagged("Cat")[0]);
 		string screen = Play.Do("wait 0.1");
 		Assert.Contains("text: Thank you!", screen);
@@ -214,6 +221,8 @@ public class PlayTests
 	{
 		Play.Start(seed: 3);
 		Play.StartGame("Back Mode");
+		Play.Do("touch 460 90", "release", "wait 0.1");
+		Assert.Equal(Game.SCENE_GAME, Game.scene);
 		string screen = Play.Do("touch 460 20", "release", "wait 0.1");
 		Assert.Contains("Material/Signboard/Tutorial/Back(Eng)", screen);
 		Play.Do("touch 240 400", "release");

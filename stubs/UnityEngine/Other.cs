@@ -134,25 +134,35 @@ namespace UnityEngine
 		}
 	}
 
-	// Fetches a file:, http: or https: URL at once.
+	// Fetches a file:, http: or https: URL at once; a fetch that fails is done with its error and no bytes.
 	public class WWW
 	{
 		public byte[] bytes { get; private set; }
-		public float progress { get { return 1f; } }
+		public string error { get; private set; }
+		public bool isDone { get { return true; } }
+		public float progress { get { return error == null ? 1f : 0f; } }
 
 		public WWW(string url)
 		{
-			Uri uri = new Uri(url);
-			if (uri.IsFile)
+			try
 			{
-				bytes = File.ReadAllBytes(uri.LocalPath);
-			}
-			else
-			{
-				using (var client = new System.Net.Http.HttpClient())
+				Uri uri = new Uri(url);
+				if (uri.IsFile)
 				{
-					bytes = client.GetByteArrayAsync(uri).Result;
+					bytes = File.ReadAllBytes(uri.LocalPath);
 				}
+				else
+				{
+					using (var client = new System.Net.Http.HttpClient())
+					{
+						bytes = client.GetByteArrayAsync(uri).Result;
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				error = e.Message;
+				bytes = new byte[0];
 			}
 		}
 

@@ -12,14 +12,14 @@ public class MIO : MonoBehaviour {
 	// 指定URLからファイルを取得する静的メソッド
 	public static WWW Download(string url) {
 		WWW data = new WWW(url);
-		while(true) if(1.0f <= data.progress) break;
+		while(true) if(data.isDone) break;
 		return data;
 	}
 
 	// 指定URLからファイルをダウンロードしてファイル保存するメソッド
 	public static WWW DownloadSave (string url, string fileName){
 		WWW data = MIO.Download(url);
-		MIO.FileSave(fileName, data.bytes);
+		if(data.error == null) MIO.FileSave(fileName, data.bytes);
 		return data;
 	}
 

@@ -160,7 +160,7 @@ public class Signboard : MonoBehaviour {
 				break;
 				
 				case MOVE_MODE.SMOOTH_STEP_REVERSE:
-				t = moveTerm - moveCount / moveTerm;
+				t = 1f - moveCount / moveTerm;
 				transform.position = new Vector3(
 					Mathf.SmoothStep(moveFr.x, moveTo.x, t),
 					Mathf.SmoothStep(moveFr.y, moveTo.y, t),
@@ -389,8 +389,8 @@ public class Signboard : MonoBehaviour {
 		y = worldRect.height * rate;
 		switch (MUI.planeMode) {
 			case MUI.PLANE_XY:
-			x = 1;
-			z = actualScale.z * y / actualScale.y;
+			x = actualScale.x * y / actualScale.y;
+			z = 1;
 			break;
 			
 			case MUI.PLANE_XZ:
@@ -426,11 +426,11 @@ public class Signboard : MonoBehaviour {
 		switch (MUI.planeMode) {
 			case MUI.PLANE_XY:
 			if (worldRect.width <= defaultScale.x) {
-				scl.y = worldRect.width * (1f - play.x);
+				scl.x = worldRect.width * (1f - play.x);
 				float rate = scl.x / defaultScale.x;
 				scl.y = defaultScale.y * rate;
 			}
-			if (worldRect.height <= defaultScale.z) {
+			if (worldRect.height <= defaultScale.y) {
 				scl.y = worldRect.height * (1f - play.y);
 				float rate = scl.y / defaultScale.y;
 				scl.x = defaultScale.x * rate;

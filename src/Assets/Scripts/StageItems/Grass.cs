@@ -33,7 +33,7 @@ public class Grass : MonoBehaviour {
 		float directionX = direction.normalized.x;
 		float directionZ = (pos - transform.position).normalized.z;
 		
-		float distance = Vector2.Distance(pos, transform.position);
+		float distance = Vector3.Distance(pos, transform.position);
 		if (+INFLUENCE_DISTANCE < distance) {
 			return;
 		}

@@ -92,6 +92,8 @@ public class StageConstructer : MonoBehaviour
 		
 		// ステージデータを作成
 		for( int row=0; row<lines.Length; ++row ){
+			// 短い行の残りは空白(チップなし)で埋める
+			lines[row] = lines[row].PadRight(sizeX);
 			for( int index=0; index<lines[row].Length; ++index ){
 				stage[index,row] = chipTable.IndexOf( lines[row].Substring(index,1) ) -1;
 				if( 0<=stage[index,row] ){
@@ -210,6 +212,17 @@ public class StageConstructer : MonoBehaviour
 				map.Offset= countOffset;
 				map.sizeX=0;
 				map.sizeY=0;
+				// このマップの短い行は最大幅まで空白で埋める
+				int end = row + 1;
+				int width = 0;
+				for( ; end<lines.Length && !lines[end].StartsWith("."); ++end ){
+					width = Math.Max(width, lines[end].Length);
+				}
+				for( int i=row+1; i<end; ++i ){
+					if( lines[i] != String.Empty ){
+						lines[i] = lines[i].PadRight(width);
+					}
+				}
 				continue;
 				
 			}else if( lines[row].StartsWith(".End") ){

@@ -21,8 +21,8 @@ public class Button: MonoBehaviour {
 		
 		area = new Rect(gameObject.transform.position.x + gameObject.guiTexture.pixelInset.x/Screen.width,
 						gameObject.transform.position.y + gameObject.guiTexture.pixelInset.y/Screen.height, 
-						gameObject.transform.position.x + gameObject.guiTexture.pixelInset.width/Screen.width,
-						gameObject.transform.position.y + gameObject.guiTexture.pixelInset.height/Screen.height);
+						gameObject.guiTexture.pixelInset.width/Screen.width,
+						gameObject.guiTexture.pixelInset.height/Screen.height);
 	}
 	
 	public bool CallEveryFrame(bool enabled) {

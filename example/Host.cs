@@ -12,41 +12,48 @@ public static class Host
 	{
 		string[] words = line.Trim().Split(' ', 2);
 		string arg = words.Length > 1 ? words[1].Trim() : string.Empty;
-		switch (words[0])
+		try
 		{
-			case "wait":
-				Engine.Run(Number(arg));
-				return null;
-			case "click":
-				GUI.pressed = arg;
-				return Control(arg);
-			case "type":
-				GUI.typed = arg;
-				return Control("the text field");
-			case "slide":
-				GUI.slid = Number(arg);
-				return Control("the slider");
-			case "key":
-				if (!System.Enum.TryParse(arg, true, out KeyCode key))
-				{
-					return "no such key: " + arg;
-				}
-				Input.PressKey(key);
-				Engine.Frame();
-				return null;
-			case "touch":
-				string[] xy = arg.Split(' ');
-				Input.Touch(Number(xy[0]), Number(xy[xy.Length - 1]));
-				Engine.Frame();
-				return null;
-			case "release":
-				Input.Release();
-				Engine.Frame();
-				return null;
-			case "":
-				return null;
+			switch (words[0])
+			{
+				case "wait":
+					Engine.Run(Number(arg));
+					return null;
+				case "click":
+					GUI.pressed = arg;
+					return Control(arg);
+				case "type":
+					GUI.typed = arg;
+					return Control("the text field");
+				case "slide":
+					GUI.slid = Number(arg);
+					return Control("the slider");
+				case "key":
+					if (!System.Enum.TryParse(arg, true, out KeyCode key))
+					{
+						return "no such key: " + arg;
+					}
+					Input.PressKey(key);
+					Engine.Frame();
+					return null;
+				case "touch":
+					string[] xy = arg.Split(' ');
+					Input.Touch(Number(xy[0]), Number(xy[xy.Length - 1]));
+					Engine.Frame();
+					return null;
+				case "release":
+					Input.Release();
+					Engine.Frame();
+					return null;
+				case "":
+					return null;
+			}
+			return "unknown command: " + words[0];
 		}
-		return "unknown command: " + words[0];
+		catch (System.FormatException)
+		{
+			return "not a number: " + arg;
+		}
 	}
 
 	private static float Number(string text)
@@ -63,10 +70,10 @@ public static class Host
 		return taken ? null : what + " was not on screen";
 	}
 
-	// Grass stands at 30 degrees when laid, 60 once blown and back up.
+	// Grass stands at 60 degrees.
 	private static bool Tilted(Vector3 angles)
 	{
-		return Mathf.Abs(angles.z) > 1f || Mathf.Abs(angles.x - 60f) > 1f && Mathf.Abs(angles.x - 30f) > 1f;
+		return Mathf.Abs(angles.z) > 1f || Mathf.Abs(angles.x - 60f) > 1f;
 	}
 
 	// What the screen shows after the last frame.

@@ -170,6 +170,13 @@ public class LibraryTests
 		Localize.LoadLanguageFile(SystemLanguage.English);
 		Assert.Equal("Quit", Localize.GetText("Quit"));
 		Assert.Equal("(Eng)", Localize.footer);
+
+		// The primary file's line wins; a blank line, or one without the language's column, is passed over.
+		Play.Bare();
+		Resources.Register("Localize/Primary", new TextAsset("Quit,Exit,やめる\n\nRanking,Scores\n"));
+		Localize.LoadLanguageFile(SystemLanguage.Japanese);
+		Assert.Equal("やめる", Localize.GetText("Quit"));
+		Assert.Equal("ランキング", Localize.GetText("Ranking"));
 	}
 
 	private static MUI Mui()
@@ -309,6 +316,13 @@ public class LibraryTests
 		board.AddMove(0f, 2f, new Vector3(0.9f, 0.5f, 0f), Signboard.MOVE_MODE.SMOOTH_STEP_REVERSE);
 		Engine.Run(1f);
 		Assert.Equal(0.7f, board.transform.position.x, 2);
+
+		// An instant fade-in shows the board for its display time, then fades it out.
+		board.FadeIn(0f, 1f);
+		Engine.Run(0.5f);
+		Assert.Equal(0.5f, board.guiTexture.color.a);
+		Engine.Run(1.6f);
+		Assert.False(board.guiTexture.enabled);
 	}
 
 	[Fact]

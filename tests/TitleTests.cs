@@ -15,6 +15,8 @@ public class TitleTests
 		Assert.Contains("gui: [Face Mode]\ngui: [Back Mode]\ngui: [Free Mode]", screen);
 		Assert.Contains("<slider", screen);
 		Assert.DoesNotContain("[Game Start]", screen);
+		Assert.Equal("not a number: ", Host.Do("touch"));
+		Assert.Equal("not a number: 1s", Host.Do("wait 1s"));
 
 		screen = Play.Do("click Face Mode", "wait 0.1");
 		Assert.Contains("Mode/SelectedModeFace(Eng)", screen);

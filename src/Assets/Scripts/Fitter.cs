@@ -42,6 +42,7 @@ public class ScreenFit : MonoBehaviour {
 		screenArea[0] = posA;
 		screenArea[1] = posB;
 		mode = MODE_LAUNCH;
+		sceneInitCount = 0x3;
 		BgName = nam;
 	}
 }

@@ -563,8 +563,10 @@ public class Signboard : MonoBehaviour {
 				gameObject.renderer.material.SetColor("_TintColor", new Color(.5f, .5f, .5f, .5f));
 				gameObject.renderer.enabled = true;
 			} else {
+				guiTexture.color = new Color(.5f, .5f, .5f, .5f);
 				guiTexture.enabled = true;
 			}
+			remainTime = trmDisp;
 			return;
 		}
 		count = 0;

@@ -287,7 +287,7 @@ public class MUI : MonoBehaviour
 		popup[index].count = 0f;
 		popup[index].speed = TIMELINE_SPEED;
 		popup[index].holdTime = 0.2f;
-		popup[index].priority = 0;
+		popup[index].priority = pri;
 		
 		if( 0f != dist ) {
 			ShadowTextSet( popup[index].obj, dist );
@@ -315,7 +315,7 @@ public class MUI : MonoBehaviour
 		popup[index].count = 0f;
 		popup[index].speed = TIMELINE_SPEED;
 		popup[index].holdTime = 0.2f;
-		popup[index].priority = 0;
+		popup[index].priority = pri;
 		
 		if( 0f != dist ) {
 			ShadowTextSet( popup[index].obj, dist );
@@ -793,7 +793,7 @@ public class MUI : MonoBehaviour
 		}
 		
 		GUI.BeginGroup( dialogSize );
-			GUILayout.BeginVertical( (!DialogFrame) ? "Label":"Box", GUILayout.MaxWidth( dialogSize.width ), GUILayout.Width( dialogSize.height ), GUILayout.ExpandWidth( false ) );
+			GUILayout.BeginVertical( (!DialogFrame) ? "Label":"Box", GUILayout.MaxWidth( dialogSize.width ), GUILayout.Width( dialogSize.width ), GUILayout.ExpandWidth( false ) );
 			
 				if( dialogTextureSize == Vector2.zero )
 				{

@@ -8,7 +8,11 @@ public class InputTouchObject : MonoBehaviour {
 	
 	void Update()
 	{
-		if ( !Input.GetMouseButton(0) ) return;
+		if ( !Input.GetMouseButton(0) ) {
+			selectedGameObject = selectedGameObjectDown = null;
+			selectedHit = Vector3.zero;
+			return;
+		}
 		
 		Ray ray = Camera.main.ScreenPointToRay( Input.mousePosition );
 		

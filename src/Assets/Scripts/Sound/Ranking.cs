@@ -40,9 +40,9 @@ public class Ranking {
 		
 		"19th",
 		"20th",
-		"21th",
-		"22th",
-		"23th",
+		"21st",
+		"22nd",
+		"23rd",
 		"24th",
 		"25th",
 	};

@@ -47,7 +47,7 @@ public class Grass : MonoBehaviour {
 	}
 	
 	public void Reset(){
-		transform.eulerAngles = new Vector3(30,0,0);
+		transform.eulerAngles = standardRot;
 		count = -1;
 		enabled = false;
 	}

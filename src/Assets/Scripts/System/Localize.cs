@@ -72,10 +72,13 @@ public class Localize : MonoBehaviour {
 				}
 				
 				string[] lineString = strData.Split(',');
+				if (lineString.Length <= langRow) {
+					continue;
+				}
 				string strKey = lineString[0];
 				string strText = lineString[langRow];
 
-				textTable.Add(strKey, strText);
+				textTable[strKey] = strText;
 			}
 			srData.Close();
 		}

@@ -140,7 +140,6 @@ namespace UnityEngine
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return bytes != null; } }
-		public float progress { get { return error == null ? 1f : 0f; } }
 
 		public WWW(string url)
 		{

@@ -122,7 +122,7 @@ public class Game : MonoBehaviour
 	
 	void Start()
 	{
-		MUI.planeMode = 1;
+		MUI.planeMode = MUI.PLANE_XZ;
 		MUI.defaultScreenSize = new Vector2(480f, 800f);
 		MUI.FadeIn(1000, Color.white);
 
@@ -150,15 +150,15 @@ public class Game : MonoBehaviour
 		switch (Mode)
 		{
 			case "Face":
-				mode = 0;
+				mode = MODE_FACE;
 				IsVisible = true;
 				break;
 			case "Back":
-				mode = 1;
+				mode = MODE_BACK;
 				IsVisible = false;
 				break;
 			case "Free":
-				mode = 2;
+				mode = MODE_FREE;
 				IsVisible = false;
 				break;
 		}
@@ -428,7 +428,7 @@ public class Game : MonoBehaviour
 			GUI.BeginGroup(MUI.GetGuiRect(0.125f / 2, 0.4f, 0.875f, 0.8f));
 			GUILayout.BeginHorizontal("box");
 			GUI.skin.label.alignment = TextAnchor.MiddleRight;
-			GUILayout.Label(ranking[mode].GetLineOrder(rankOrder) + ".", GUILayout.MinWidth(MUI.GetGuiPixelW(FORTUNE_RATE_CHANGE_INTERVAL)));
+			GUILayout.Label(ranking[mode].GetLineOrder(rankOrder) + ".", GUILayout.MinWidth(MUI.GetGuiPixelW(80)));
 			GUI.skin.label.alignment = TextAnchor.MiddleLeft;
 			inputName = GUILayout.TextField(inputName, GUILayout.MinWidth(MUI.GetGuiPixelW(160)));
 			inputName = System.Text.RegularExpressions.Regex.Replace(inputName, @"[^a-zA-Z0-9 ]", string.Empty);
@@ -522,7 +522,7 @@ public class Game : MonoBehaviour
 		{
 			GUILayout.BeginHorizontal("box");
 			GUI.skin.label.alignment = TextAnchor.MiddleRight;
-			GUILayout.Label(ranking[titleSelectMode].GetLineOrder(i) + ".", GUILayout.MaxWidth(MUI.GetGuiPixelW(FORTUNE_RATE_CHANGE_INTERVAL)));
+			GUILayout.Label(ranking[titleSelectMode].GetLineOrder(i) + ".", GUILayout.MaxWidth(MUI.GetGuiPixelW(80)));
 			GUI.skin.label.alignment = TextAnchor.MiddleLeft;
 			GUILayout.Label(ranking[titleSelectMode].board[i].name, GUILayout.MaxWidth(MUI.GetGuiPixelW(160)));
 			GUI.skin.label.alignment = TextAnchor.MiddleRight;

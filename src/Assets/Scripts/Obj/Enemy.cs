@@ -42,7 +42,7 @@ public class Enemy : MonoBehaviour {
 	/// </summary>
 	private void Update() {
 
-		if(Game.scene != 0){
+		if(Game.scene != Game.SCENE_GAME){
 			return;
 		}
 		if(1.0f <= target.transform.position.y){
@@ -54,14 +54,14 @@ public class Enemy : MonoBehaviour {
 			Music.Pause(Music.CLIP.ENEMY);
 		}
 		else{
-			if(!Music.music[1].isPlaying){
+			if(!Music.music[(int)Music.CLIP.ENEMY].isPlaying){
 				Music.Play(Music.CLIP.ENEMY);
-				Music.music[1].pitch = 1.0f;
+				Music.music[(int)Music.CLIP.ENEMY].pitch = 1.0f;
 			}
-			float pit = Mathf.Min(1.5f, Music.music[1].pitch + Time.deltaTime * 0.01f);
-			Music.music[1].pitch = pit;
-			Dbg.AddLog("PITCH", Music.music[1].pitch.ToString());
-			transform.position = posCenter = Vector3.SmoothDamp(transform.position, target.transform.position, ref velo, 0.1f, speed * Music.music[1].pitch, Time.deltaTime);
+			float pit = Mathf.Min(1.5f, Music.music[(int)Music.CLIP.ENEMY].pitch + Time.deltaTime * 0.01f);
+			Music.music[(int)Music.CLIP.ENEMY].pitch = pit;
+			Dbg.AddLog("PITCH", Music.music[(int)Music.CLIP.ENEMY].pitch.ToString());
+			transform.position = posCenter = Vector3.SmoothDamp(transform.position, target.transform.position, ref velo, 0.1f, speed * Music.music[(int)Music.CLIP.ENEMY].pitch, Time.deltaTime);
 			count = countTurn = 0.0f;
 		}
 	}

@@ -64,11 +64,11 @@ public class Finger : MonoBehaviour {
 		}
 		// 爆弾
 		else if(other.name == "Bomb"){
-			if(Game.termFingerDown <= 2.0f && Game.mode == 1){
-				Game.gameoverCause = 3;
+			if(Game.termFingerDown <= 2.0f && Game.mode == Game.MODE_BACK){
+				Game.gameoverCause = Game.CAUSE_EDGE;
 			}
 			else{
-				Game.gameoverCause = 2;
+				Game.gameoverCause = Game.CAUSE_BOMB;
 			}
 			MUI.FlashStart(1.0f, Color.red);
 			MUI.FlashStop();
@@ -93,7 +93,7 @@ public class Finger : MonoBehaviour {
 		}
 		// 敵
 		else if(other.name == "Enemy"){
-			Game.gameoverCause = 0;
+			Game.gameoverCause = Game.CAUSE_ENEMY;
 			MUI.FlashStart(1.0f, Color.magenta);
 			MUI.FlashStop();
 			Sound.Play(Sound.CLIP.MONSTER);

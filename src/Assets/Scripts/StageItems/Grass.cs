@@ -5,7 +5,7 @@ public class Grass : MonoBehaviour {
 	const float DEFAULT_ANGLE_X = 60.0f;
 	const float DEFAULT_ANGLE_Z = 0.0f;
 	const float INFLUENCE_DISTANCE = 1.0f;
-	Vector3 standardRot = new Vector3(DEFAULT_ANGLE_X, DEFAULT_ANGLE_Z, 0.0f);
+	Vector3 standardRot = new Vector3(DEFAULT_ANGLE_X, 0.0f, DEFAULT_ANGLE_Z);
 	Vector3 startRot;
 	float recoverySpeed;
 	

@@ -9,8 +9,8 @@ public class ScreenFit : MonoBehaviour {
 	private static string BgName;
 	
 	private static int mode = MODE_LAUNCH;
-	private static Vector3[] screenArea = new Vector3[0x2];
-	private static int sceneInitCount = 0x3;
+	private static Vector3[] screenArea = new Vector3[2];
+	private static int sceneInitCount = 3;
 	
 	private void Update() {
 		switch (mode) {
@@ -42,7 +42,7 @@ public class ScreenFit : MonoBehaviour {
 		screenArea[0] = posA;
 		screenArea[1] = posB;
 		mode = MODE_LAUNCH;
-		sceneInitCount = 0x3;
+		sceneInitCount = 3;
 		BgName = nam;
 	}
 }

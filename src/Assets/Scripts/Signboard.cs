@@ -2,16 +2,16 @@ using UnityEngine;
 
 public class Signboard : MonoBehaviour {
 	public const int ACTION_NOP = -1;
-	public const int ACTION_MOVE = 0x0;
-	public const int ACTION_ZOOM = 0x1;
-	public const int ACTION_COLOR = 0x2;
-	public const int ACTION_FADE_IN = 0x3;
-	public const int ACTION_FADE_OUT = 0x4;
-	public const int ACTION_MATERIAL = 0x5;
-	public const int ACTION_SOUND = 0x6;
-	public const int ACTION_MUSIC = 0x7;
-	public const int ACTION_PERIOD = 0x8;	//EndMessage
-	public const int ACTION_END = 0x9;
+	public const int ACTION_MOVE = 0;
+	public const int ACTION_ZOOM = 1;
+	public const int ACTION_COLOR = 2;
+	public const int ACTION_FADE_IN = 3;
+	public const int ACTION_FADE_OUT = 4;
+	public const int ACTION_MATERIAL = 5;
+	public const int ACTION_SOUND = 6;
+	public const int ACTION_MUSIC = 7;
+	public const int ACTION_PERIOD = 8;	//EndMessage
+	public const int ACTION_END = 9;
 	public const int ACTION_LABEL = 10;
 	public const int ACTION_LOOP = 11;
 	public enum MOVE_MODE {
@@ -20,10 +20,10 @@ public class Signboard : MonoBehaviour {
 		SMOOTH_STEP_REVERSE,
 	}
 	
-	private const int MAX_BATTI = 0x28;		//内部データの最大数
+	private const int MAX_BATTI = 40;		//内部データの最大数
 	private const int MODE_NOP = 0;
-	private const int MODE_FADE_IN = 0x1;
-	private const int MODE_FADE_OUT = 0x2;
+	private const int MODE_FADE_IN = 1;
+	private const int MODE_FADE_OUT = 2;
 	
 	private float battiCount = 0;	//表示開始からのカウント
 	private int[] batAct = new int[MAX_BATTI];	//動作種類

@@ -168,21 +168,21 @@ public class Game : MonoBehaviour
 		MUI.GuiFontSizeAutoFit(skin, 24f);
 		MUI.SetPopupSize(MUI.GetGuiPixelH(24));
 
-		objRemain = GameObject.Find("RemainIcon") as GameObject;
+		objRemain = GameObject.Find("RemainIcon");
 
-		txtRemain = GameObject.Find("TextRemain").guiText as GUIText;
+		txtRemain = GameObject.Find("TextRemain").guiText;
 		txtRemain.fontSize = MUI.GetGuiPixelH(32);
 		MUI.ShadowTextSet(txtRemain, 0.003f);
 		
-		txtStage = GameObject.Find("TextStage").guiText as GUIText;
+		txtStage = GameObject.Find("TextStage").guiText;
 		txtStage.fontSize = MUI.GetGuiPixelH(32);
 		MUI.ShadowTextSet(txtStage, 0.003f);
 
-		txtScore = GameObject.Find("TextScore").guiText as GUIText;
+		txtScore = GameObject.Find("TextScore").guiText;
 		txtScore.fontSize = MUI.GetGuiPixelH(32);
 		MUI.ShadowTextSet(txtScore, 0.003f);
 		
-		txtVersion = GameObject.Find("TextVersion").guiText as GUIText;
+		txtVersion = GameObject.Find("TextVersion").guiText;
 		txtVersion.fontSize = MUI.GetGuiPixelH(16);
 		MUI.ShadowTextSet(txtVersion, 0.002f);
 
@@ -573,13 +573,13 @@ public class Game : MonoBehaviour
 		DispCatDisable();
 
 		objFloor.renderer.enabled = false;
-		(txtStage as GUIText).gameObject.SetActive(false);
-		(txtScore as GUIText).gameObject.SetActive(false);
+		txtStage.gameObject.SetActive(false);
+		txtScore.gameObject.SetActive(false);
 
 		scrSignboard[1].Disable();
 		
 		MUI.ShadowText(txtVersion, "ver " + version.ToString("0.00"));
-		(txtVersion as GUIText).gameObject.SetActive(true);
+		txtVersion.gameObject.SetActive(true);
 
 		MUI.BgAdjustToFullScreen("BG");
 
@@ -639,7 +639,7 @@ public class Game : MonoBehaviour
 
 		GameObject.Find("BG").renderer.enabled = false;
 
-		(txtVersion as GUIText).gameObject.SetActive(false);
+		txtVersion.gameObject.SetActive(false);
 
 		Music.Stop(Music.CLIP.TITLE);
 		
@@ -647,9 +647,9 @@ public class Game : MonoBehaviour
 
 		if (mode != MODE_FREE)
 		{
-			(txtScore as GUIText).gameObject.SetActive(true);
-			(txtRemain as GUIText).gameObject.SetActive(true);
-			(txtStage as GUIText).gameObject.SetActive(true);
+			txtScore.gameObject.SetActive(true);
+			txtRemain.gameObject.SetActive(true);
+			txtStage.gameObject.SetActive(true);
 		}
 		else
 		{
@@ -1049,8 +1049,7 @@ public class Game : MonoBehaviour
 			ToGameOver();
 		}
 
-		Vector3 outPos = new Vector3(100f, 100f, 100f);
-		curObj.transform.position = befPos = outPos;
+		curObj.transform.position = befPos = new Vector3(100f, 100f, 100f);
 		termFingerDown = 0f;
 	}
 
@@ -1205,7 +1204,7 @@ public class Game : MonoBehaviour
 	public static void DispCatDisable()
 	{
 		objRemain.SetActive(false);
-		(txtRemain as GUIText).gameObject.SetActive(false);
+		txtRemain.gameObject.SetActive(false);
 	}
 
 	public static void RescueCat()
@@ -1319,7 +1318,7 @@ public class Game : MonoBehaviour
 			{
 				per = ((float)(ptsFortune[i]) / (float)(ptsFortuneTotal)) * 100f;
 				GUIText txtPer = MUI.Print(new Vector2(0.99f, 0.98f - (i * 0.035f)), per.ToString("##0") + "%", TextAnchor.MiddleRight);
-				(txtPer as GUIText).tag = "Fortune";
+				txtPer.tag = "Fortune";
 
 				if (fortunePer <= per)
 				{

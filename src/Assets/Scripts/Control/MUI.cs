@@ -450,8 +450,6 @@ public class MUI : MonoBehaviour
 		GameObject bg = GameObject.Find( objectName );
 		Vector3 fbLeftLower;
 		Vector3 fbRightUpper;
-		Vector3 fbLeftLower2;
-		Vector3 fbRightUpper2;
 		Vector3 angles = Camera.mainCamera.transform.eulerAngles;
 		
 		if( angles.x < 45f )
@@ -471,18 +469,18 @@ public class MUI : MonoBehaviour
 		}
 		else
 		{
-			fbLeftLower2 = Camera.mainCamera.ViewportToWorldPoint( new Vector3( 0f, 0f, Mathf.Abs( Camera.mainCamera.transform.position.y - bg.transform.position.y ) ) );
-			fbRightUpper2 = Camera.mainCamera.ViewportToWorldPoint( new Vector3( 1f, 1f, Mathf.Abs( Camera.mainCamera.transform.position.y - bg.transform.position.y ) ) );
+			fbLeftLower = Camera.mainCamera.ViewportToWorldPoint( new Vector3( 0f, 0f, Mathf.Abs( Camera.mainCamera.transform.position.y - bg.transform.position.y ) ) );
+			fbRightUpper = Camera.mainCamera.ViewportToWorldPoint( new Vector3( 1f, 1f, Mathf.Abs( Camera.mainCamera.transform.position.y - bg.transform.position.y ) ) );
 			
 			bg.transform.position = new Vector3( 
-					(fbLeftLower2.x + fbRightUpper2.x)/2f,
+					(fbLeftLower.x + fbRightUpper.x)/2f,
 					bg.transform.position.y,
-					(fbLeftLower2.z + fbRightUpper2.z)/2f );
+					(fbLeftLower.z + fbRightUpper.z)/2f );
 			
 			bg.transform.localScale = new Vector3( 
-					fbRightUpper2.x - fbLeftLower2.x,
+					fbRightUpper.x - fbLeftLower.x,
 					1f,
-					fbRightUpper2.z - fbLeftLower2.z );
+					fbRightUpper.z - fbLeftLower.z );
 		}
 		
 		bg.renderer.enabled = true;
@@ -668,16 +666,16 @@ public class MUI : MonoBehaviour
 	
 	public static void GuiFontSizeAutoFit( GUISkin skin, float size )
 	{
-		skin.button.fontSize = (int)( size * Screen.height / (float)defaultScreenSize.y );
+		skin.button.fontSize = (int)( size * Screen.height / defaultScreenSize.y );
 		skin.button.margin   = GuiGetOffset(3, 3, 3, 3);
 		skin.button.padding = GuiGetOffset(6, 6, 3, 3);
-		skin.label.fontSize = (int)( size * Screen.height / (float)defaultScreenSize.y );
+		skin.label.fontSize = (int)( size * Screen.height / defaultScreenSize.y );
 		skin.label.margin   = GuiGetOffset(3, 3, 3, 3);
 		skin.label.padding  = GuiGetOffset(0, 0, 3, 3);
-		skin.textField.fontSize = (int)( size * Screen.height / (float)defaultScreenSize.y );
+		skin.textField.fontSize = (int)( size * Screen.height / defaultScreenSize.y );
 		skin.textField.margin = GuiGetOffset(3, 3, 3, 3);
 		skin.textField.padding  = GuiGetOffset(0, 0, 3, 3);
-		skin.textArea.fontSize = (int)( size * Screen.height / (float)defaultScreenSize.y );
+		skin.textArea.fontSize = (int)( size * Screen.height / defaultScreenSize.y );
 		skin.textArea.margin = GuiGetOffset(3, 3, 3, 3);
 		skin.textArea.padding  = GuiGetOffset(0, 0, 3, 3);
 		skin.box.margin        = GuiGetOffset(2, 2, 2, 2);
@@ -686,7 +684,7 @@ public class MUI : MonoBehaviour
 		{
 			if( ImagePosition.ImageOnly != style.imagePosition )
 			{
-				style.fontSize            = (int)( size * Screen.height / (float)defaultScreenSize.y );
+				style.fontSize            = (int)( size * Screen.height / defaultScreenSize.y );
 				style.margin              = GuiGetOffset(3, 3, 3, 3);
 				style.padding             = GuiGetOffset(0, 0, 3, 3);
 			}
@@ -696,19 +694,19 @@ public class MUI : MonoBehaviour
 	public static void GuiFontSizeAutoFit_ScrollBar( GUISkin skin, float size )
 	{
 		// ScrollBar
-		skin.verticalScrollbar.fixedWidth             = (int)Mathf.Max(12, (int)(15 * Screen.height / (float)defaultScreenSize.y));
-		skin.verticalScrollbarThumb.fixedWidth        = (int)Mathf.Max(12, (int)(15 * Screen.height / (float)defaultScreenSize.y));
-		skin.horizontalScrollbar.fixedHeight          = (int)Mathf.Max(12, (int)(15 * Screen.height / (float)defaultScreenSize.y));
-		skin.horizontalScrollbarThumb.fixedHeight     = (int)Mathf.Max(12, (int)(15 * Screen.height / (float)defaultScreenSize.y));
+		skin.verticalScrollbar.fixedWidth             = Mathf.Max(12, (int)(15 * Screen.height / defaultScreenSize.y));
+		skin.verticalScrollbarThumb.fixedWidth        = Mathf.Max(12, (int)(15 * Screen.height / defaultScreenSize.y));
+		skin.horizontalScrollbar.fixedHeight          = Mathf.Max(12, (int)(15 * Screen.height / defaultScreenSize.y));
+		skin.horizontalScrollbarThumb.fixedHeight     = Mathf.Max(12, (int)(15 * Screen.height / defaultScreenSize.y));
 	}
 	
 	public static RectOffset GuiGetOffset( int l, int r, int t, int b )
 	{
 		return new RectOffset( 
-						(int)( l * Screen.width / (float)defaultScreenSize.x),
-						(int)( r * Screen.width / (float)defaultScreenSize.x),
-						(int)( t * Screen.height / (float)defaultScreenSize.y),
-						(int)( b * Screen.height / (float)defaultScreenSize.y) );
+						(int)( l * Screen.width / defaultScreenSize.x),
+						(int)( r * Screen.width / defaultScreenSize.x),
+						(int)( t * Screen.height / defaultScreenSize.y),
+						(int)( b * Screen.height / defaultScreenSize.y) );
 	}
 	
 	

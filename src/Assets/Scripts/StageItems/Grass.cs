@@ -18,7 +18,7 @@ public class Grass : MonoBehaviour {
 			
 			count += Time.deltaTime * recoverySpeed;
 			transform.eulerAngles = new Vector3(x,0,z);
-			if (+1 < count) {
+			if (1 < count) {
 				count = -1;
 				enabled = false;
 			}
@@ -31,10 +31,10 @@ public class Grass : MonoBehaviour {
 		enabled = true;
 		Vector3 direction = pos - transform.position;
 		float directionX = direction.normalized.x;
-		float directionZ = (pos - transform.position).normalized.z;
+		float directionZ = direction.normalized.z;
 		
 		float distance = Vector3.Distance(pos, transform.position);
-		if (+INFLUENCE_DISTANCE < distance) {
+		if (INFLUENCE_DISTANCE < distance) {
 			return;
 		}
 		float angle = (30.0f * (1.0f - distance))/INFLUENCE_DISTANCE;

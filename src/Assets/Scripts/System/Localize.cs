@@ -43,7 +43,6 @@ public class Localize : MonoBehaviour {
 		langTextFile[1] = (TextAsset)Resources.Load("Localize/Primary");
 		
 		textTable = new Hashtable();
-		textTable.Clear();
 
 		int langRow = LANGUAGE_ENGLISH;
 

@@ -18,7 +18,7 @@ public class Mathm : MonoBehaviour {
 		
 		c.x -= a.x;
 		c.y -= a.y;       // 操作点から見た視点と操作点から触点のベクトル 
-		float crs = (float)(b.x * c.y - b.y * c.x);
+		float crs = b.x * c.y - b.y * c.x;
 		// 外積を求める。ベクトル(p1,p2),(p1,p3)の外積は   (p2.x-p1.x)*(p3.y-p1.y) - (p2.y-p1.y)*(p3.x-p1.x)
 		if      (crs > 0) return 1;         // 直線の左側にある場合は +1 
 		else if (crs < 0) return -1;        // 直線の右側にある場合は -1 
